@@ -1,0 +1,8 @@
+using NORLALIO.Api.Models;
+
+namespace NORLALIO.Core.ViewModels;
+
+public class InventoryLineViewModel : ApiPhysInventory
+{
+    public bool Counted { get; set; }
+}
