@@ -67,20 +67,20 @@ public partial class MovePlacePage
         _ = Task.Run(async () =>
         {
             var remoteLocation = await AppBinsService.FindByBranchAndLocation(
-                        branchNo: await SecureStorage.Default.GetAsync(key: "Location_Code"),
-                        binCode: e.Raw);
+                        branch: await SecureStorage.Default.GetAsync(key: "Location_Code"),
+                        location: e.Raw);
 
             MainThread.BeginInvokeOnMainThread(() =>
             {
                 if (remoteLocation != null)
                 {
                     locationLabel.Text = remoteLocation.Code;
-                    locationLabel.TextColor = Color.FromRgb(r: 3, g: 112, b: 52);
+                    locationLabel.TextColor = Color.FromRgb(red: 3, green: 112, blue: 52);
                     amountToMoveEntry.Focus();
                 }
                 else
                 {
-                    locationLabel.TextColor = Color.FromRgb(r: 220, g: 20, b: 60);
+                    locationLabel.TextColor = Color.FromRgb(red: 220, green: 20, blue: 60);
                 }            
             });
         });

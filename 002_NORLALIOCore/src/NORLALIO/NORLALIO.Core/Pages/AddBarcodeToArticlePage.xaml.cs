@@ -44,7 +44,7 @@ public partial class AddBarcodeToArticlePage : ContentPage
 		if (!String.IsNullOrWhiteSpace(itemNo) && !String.IsNullOrWhiteSpace(barcode))
 		{
 			var ok =
-				await AppItemReferenceService.Post(new Api.Models.ApiItemReferences()
+				await AppItemReferenceService.Post(new NORLALIO.Api.Models.ApiItemReferences()
 				{
 					ItemNo = itemNo,
 					ReferenceNo = barcode,
