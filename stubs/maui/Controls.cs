@@ -120,6 +120,7 @@ namespace Microsoft.Maui.Controls
         public string? Placeholder { get => Get<string?>(); set => Set(value); }
         public Color? TextColor { get => Get<Color?>(); set => Set(value); }
         public Keyboard Keyboard { get => Get(Keyboard.Default); set => Set(value); }
+        public bool IsPassword { get => Get(false); set => Set(value); }
 
         public event EventHandler? Completed;
 

@@ -62,6 +62,11 @@ public sealed class StandInDevice : IDisposable
         found.SendCompleted();
     });
 
+    /// <summary>The keys that Type takes for the entries on the screen.</summary>
+    public List<string> EntryKeys() => UiThread.Main.Run(() =>
+        Visible(Page).OfType<Entry>().SelectMany(e => new[] { e.Name, e.Placeholder }).OfType<string>()
+            .Concat(Rows().Select((r, i) => "row" + (i + 1))).ToList());
+
     public void Select(int row) => OnScreen(() =>
     {
         var (list, _, item) = Rows()[row - 1];
@@ -146,7 +151,8 @@ public sealed class StandInDevice : IDisposable
                 screen.Append(indent).Append(label.Text).Append(ColorOf(label.TextColor)).Append('\n');
                 break;
             case Entry entry:
-                screen.Append(indent).Append($"[{entry.Name ?? entry.Placeholder ?? "invoer"}: {entry.Text}]")
+                var text = entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text;
+                screen.Append(indent).Append($"[{entry.Name ?? entry.Placeholder ?? "invoer"}: {text}]")
                     .Append(ColorOf(entry.TextColor)).Append('\n');
                 break;
             case Button button:
@@ -176,6 +182,6 @@ public sealed class StandInDevice : IDisposable
     {
         if (color == null) return "";
         var name = typeof(Colors).GetFields().FirstOrDefault(f => color.Equals(f.GetValue(null)))?.Name;
-        return $" ({name ?? color.ToHex()})";
+        return name == "White" ? "" : $" ({name ?? color.ToHex()})";
     }
 }

@@ -12,7 +12,7 @@ public static class NorlalioHttpClient
     private static readonly HttpClient client = new();
     private static readonly JsonSerializerOptions options = new() { PropertyNameCaseInsensitive = true };
 
-    public static Uri BaseAddress { get; set; } = new("http://127.0.0.1:5080/");
+    public static Uri BaseAddress { get; set; } = null!;
 
     public static async Task<T?> GetSingleAsync<T>(string url)
     {
