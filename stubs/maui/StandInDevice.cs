@@ -82,7 +82,7 @@ public sealed class StandInDevice : IDisposable
         if (!dialog.Answer(text)) throw new InvalidOperationException($"De dialoog heeft geen knop '{text}'");
     }
 
-    public void Back() => OnScreen(() => App.MainPage!.Navigation.PopAsync());
+    public void Back() => OnScreen(() => ((INavigation)App.MainPage!).PopAsync());
 
     /// <summary>Waits until the screen shows the text; false after the timeout.</summary>
     public bool WaitFor(string text, int seconds = 5)

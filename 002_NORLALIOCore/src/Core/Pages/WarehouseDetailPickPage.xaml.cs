@@ -112,7 +112,7 @@ public partial class WarehouseDetailPickPage : ContentPage
         else
         {
             pickedLineViewModel = Lines
-                .FirstOrDefault(x => x.Take.No.Equals(norlalioBarcode.Barcode));
+                .FirstOrDefault(x => x.No.Equals(norlalioBarcode.Barcode));
         }
 
         if (pickedLineViewModel != null)
