@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Dispatching;
 
 namespace Microsoft.Maui.Controls;
@@ -106,7 +107,8 @@ internal sealed class Binding
         Apply();
     }
 
-    private void SourceChanged(object? sender, PropertyChangedEventArgs e) => Apply();
+    /// <summary>As in MAUI, a change raised on another thread is applied on the main thread.</summary>
+    private void SourceChanged(object? sender, PropertyChangedEventArgs e) => MainThread.BeginInvokeOnMainThread(Apply);
 
     public void Apply()
     {

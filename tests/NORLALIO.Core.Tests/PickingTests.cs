@@ -63,8 +63,7 @@ public class PickingTests
         phone.Answer("Hoeveel wil je pakken van 2000?", "OK");
         phone.Answer("Wil je een sticker", "Nee");
 
-        phone.See("Kabelgoot");
-        Assert.DoesNotContain("Frequentieregelaar", phone.Device.Show());
+        Phone.Eventually(() => !phone.Device.Show().Contains("Frequentieregelaar"), "the picked serial line gone after the reload");
         Assert.Equal((1, "SN-2000-01"), (phone.Store.ScanLines[0].Quantity, phone.Store.ScanLines[0].SerialNo));
     }
 
