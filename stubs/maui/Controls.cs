@@ -23,9 +23,22 @@ namespace Microsoft.Maui.Controls
 
         internal override object? InheritedContext => Parent?.BindingContext;
 
-        internal virtual IEnumerable<Element> Children => [];
+        /// <summary>The one child of a page, a content view or a cell.</summary>
+        private protected View? Child
+        {
+            get => child;
+            set
+            {
+                child = value;
+                if (value != null) value.Parent = this;
+            }
+        }
 
-        internal virtual void Add(object child) { }
+        private View? child;
+
+        internal virtual IEnumerable<Element> Children => Child == null ? [] : [Child];
+
+        internal virtual void Add(object child) => Child = (View)child;
 
         internal override void ContextChanged()
         {
@@ -68,19 +81,7 @@ namespace Microsoft.Maui.Controls
 
     public class ContentView : View
     {
-        public View? Content
-        {
-            get => Get<View?>();
-            set
-            {
-                Set(value);
-                if (value != null) value.Parent = this;
-            }
-        }
-
-        internal override IEnumerable<Element> Children => Content == null ? [] : [Content];
-
-        internal override void Add(object child) => Content = (View)child;
+        public View? Content { get => Child; set => Child = value; }
     }
 
     public class ScrollView : ContentView { }
@@ -134,15 +135,7 @@ namespace Microsoft.Maui.Controls
 
     public class ViewCell : Element
     {
-        public View? View { get; private set; }
-
-        internal override IEnumerable<Element> Children => View == null ? [] : [View];
-
-        internal override void Add(object child)
-        {
-            View = (View)child;
-            View.Parent = this;
-        }
+        public View? View => Child;
     }
 
     public sealed class DataTemplate

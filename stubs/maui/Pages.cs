@@ -56,19 +56,7 @@ namespace Microsoft.Maui.Controls
 
     public class ContentPage : Page
     {
-        public View? Content
-        {
-            get => Get<View?>();
-            set
-            {
-                Set(value);
-                if (value != null) value.Parent = this;
-            }
-        }
-
-        internal override IEnumerable<Element> Children => Content == null ? [] : [Content];
-
-        internal override void Add(object child) => Content = (View)child;
+        public View? Content { get => Child; set => Child = value; }
     }
 
     public class NavigationPage : Page, INavigation
