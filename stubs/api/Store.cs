@@ -40,7 +40,7 @@ public class Store
 
     public static Store Load(string path)
     {
-        var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+        var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), new JsonSerializerOptions { PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip });
         store.EmptyTextAsEmptyString(store);
         foreach (var line in store.Receipts.SelectMany(r => r.Lines))
             line.ItemCard = store.Item(line.ItemNo);

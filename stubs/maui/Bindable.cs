@@ -9,7 +9,7 @@ using Microsoft.Maui.Dispatching;
 
 namespace Microsoft.Maui.Controls;
 
-public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+public enum BindingMode { OneWay, TwoWay }
 
 public interface IValueConverter
 {

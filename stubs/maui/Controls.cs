@@ -88,10 +88,7 @@ namespace Microsoft.Maui.Controls
 
     public class Frame : ContentView { }
 
-    public class Image : View
-    {
-        public string? Source { get => Get<string?>(); set => Set(value); }
-    }
+    public class Image : View { }
 
     public class Label : View
     {
@@ -143,12 +140,11 @@ namespace Microsoft.Maui.Controls
         internal Func<object>? Create;
     }
 
-    public enum ScrollToPosition { MakeVisible, Start, Center, End }
+    public enum ScrollToPosition { Center }
 
-    public class SelectedItemChangedEventArgs(object? selectedItem, int selectedItemIndex) : EventArgs
+    public class SelectedItemChangedEventArgs(object? selectedItem) : EventArgs
     {
         public object? SelectedItem { get; } = selectedItem;
-        public int SelectedItemIndex { get; } = selectedItemIndex;
     }
 
     public class ListView : View
@@ -177,13 +173,11 @@ namespace Microsoft.Maui.Controls
             {
                 if (Equals(SelectedItem, value)) return;
                 Set(value);
-                ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(value, Items.ToList().IndexOf(value!)));
+                ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(value));
             }
         }
 
         public event EventHandler<SelectedItemChangedEventArgs>? ItemSelected;
-
-        internal IEnumerable<object?> Items => Rows.Where(r => r.Item != null).Select(r => r.Item);
 
         internal override IEnumerable<Element> Children => Rows.Select(r => r.Cell);
 
@@ -219,11 +213,11 @@ namespace Microsoft.Maui.Controls
 
 namespace Microsoft.Maui.Controls.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile }
 
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Module | AttributeTargets.Assembly)]
-    public sealed class XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) : Attribute
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class XamlCompilationAttribute : Attribute
     {
-        public XamlCompilationOptions XamlCompilationOptions { get; } = xamlCompilationOptions;
+        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { }
     }
 }

@@ -6,7 +6,6 @@ namespace Microsoft.Maui.Controls
 {
     public interface INavigation
     {
-        IReadOnlyList<Page> NavigationStack { get; }
         Task PushAsync(Page page);
         Task PushAsync(Page page, bool animated);
         Task<Page?> PopAsync();
@@ -21,18 +20,13 @@ namespace Microsoft.Maui.Controls
 
         public INavigation Navigation => Owner!;
 
-        public event EventHandler? Appearing;
         public event EventHandler? Disappearing;
 
         protected virtual void OnAppearing() { }
 
         protected virtual void OnDisappearing() { }
 
-        internal virtual void SendAppearing()
-        {
-            OnAppearing();
-            Appearing?.Invoke(this, EventArgs.Empty);
-        }
+        internal virtual void SendAppearing() => OnAppearing();
 
         internal virtual void SendDisappearing()
         {
@@ -70,8 +64,6 @@ namespace Microsoft.Maui.Controls
         }
 
         public Page CurrentPage => stack[^1];
-
-        public IReadOnlyList<Page> NavigationStack => stack;
 
         internal override void SendAppearing() => CurrentPage.SendAppearing();
 

@@ -91,8 +91,6 @@ namespace Microsoft.Maui.ApplicationModel
 
     public static class MainThread
     {
-        public static bool IsMainThread => UiThread.IsCurrent;
-
         public static void BeginInvokeOnMainThread(Action action)
         {
             if (UiThread.IsCurrent) action();
