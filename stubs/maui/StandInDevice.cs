@@ -32,12 +32,12 @@ public sealed class StandInDevice : IDisposable
         });
     }
 
-    public Application App { get; }
+    private Application App { get; }
 
     /// <summary>What the app threw on its main thread.</summary>
     public List<Exception> Errors { get; } = new();
 
-    public Page Page => UiThread.Main.Run(() => App.MainPage is NavigationPage navigation ? navigation.CurrentPage : App.MainPage!);
+    private Page Page => UiThread.Main.Run(() => App.MainPage is NavigationPage navigation ? navigation.CurrentPage : App.MainPage!);
 
     public Dialog? Dialog => Dialog.Current;
 
