@@ -53,12 +53,11 @@ public static class ApiServer
         });
 
         app.MapGet("AppBinList/FindByBranchAndCode", (string branch, string code) =>
-            store.Bins.Find(b => Store.Same(b.LocationCode, branch) && Store.Same(b.Code, code)) is { } bin
+            store.Bin(branch, code) is { } bin
                 ? Results.Ok(new ApiBinList { LocationCode = bin.LocationCode, Code = bin.Code, Empty = store.IsEmpty(branch, code) })
                 : Results.NotFound());
         app.MapGet("AppBins/FindByBranchAndCode", (string branch, string code) =>
-            store.Bins.Find(b => Store.Same(b.LocationCode, branch) && Store.Same(b.Code, code)) is { } bin
-                ? Results.Ok(bin) : Results.NotFound());
+            store.Bin(branch, code) is { } bin ? Results.Ok(bin) : Results.NotFound());
 
         app.MapGet("AppPhysInventory/FindUniqueJournalBatchNames", (string location) =>
             store.PhysInventory.Where(p => Store.Same(p.LocationCode, location)).Select(p => p.JournalBatchName).Distinct());

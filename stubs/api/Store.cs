@@ -51,6 +51,8 @@ public class Store
 
     public ApiItemCard Item(string no) => Items.Find(i => Same(i.No, no));
 
+    public ApiAppBins Bin(string location, string code) => Bins.Find(b => Same(b.LocationCode, location) && Same(b.Code, code));
+
     public static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
     public ApiAuthenticateResult Authenticate(string username, string password)
