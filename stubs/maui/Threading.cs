@@ -48,16 +48,17 @@ namespace Microsoft.Maui.Dispatching
             }
         }
 
-        public T Run<T>(Func<T> work)
+        public T Run<T>(Func<T> work) => IsCurrent ? work() : RunAsync(work).GetAwaiter().GetResult();
+
+        private Task<T> RunAsync<T>(Func<T> work)
         {
-            if (IsCurrent) return work();
             var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
             Post(() =>
             {
                 try { done.SetResult(work()); }
                 catch (Exception e) { done.SetException(e); }
             });
-            return done.Task.GetAwaiter().GetResult();
+            return done.Task;
         }
 
         public override void Post(SendOrPostCallback d, object? state) => Post(() => d(state));
@@ -72,16 +73,7 @@ namespace Microsoft.Maui.Dispatching
             return true;
         }
 
-        public Task DispatchAsync(Action action)
-        {
-            var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
-            Post(() =>
-            {
-                try { action(); done.SetResult(); }
-                catch (Exception e) { done.SetException(e); }
-            });
-            return done.Task;
-        }
+        public Task DispatchAsync(Action action) => RunAsync(() => { action(); return 0; });
     }
 }
 
