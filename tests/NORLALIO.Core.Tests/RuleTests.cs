@@ -36,6 +36,7 @@ public class RuleTests
         Assert.Equal("niet bekend", new ApiItemCard().DefaultLocation);
         Assert.True(new ApiItemCard { ItemTrackingCode = "SNALL" }.ScanSerial);
         Assert.False(new ApiItemCard { ItemTrackingCode = "LOTALL" }.ScanSerial);
+        Assert.False(new ApiItemCard().ScanSerial);
     }
 
     [Fact]

@@ -42,7 +42,7 @@ public partial class MovePlacePage
         ToMoveViewModel = viewModel;
         ApiItemCard = ToMoveViewModel.ItemCard;
 
-        if (ToMoveViewModel.ItemCard.ItemTrackingCode.ToLower().Contains("sn"))
+        if (ToMoveViewModel.ItemCard.ScanSerial)
         {
             amountToMoveEntry.Text = "1";
         }

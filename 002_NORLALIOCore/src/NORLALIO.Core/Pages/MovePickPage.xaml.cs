@@ -31,7 +31,7 @@ public partial class MovePickPage
 		ToMoveViewModel = viewModel;
 		InitializeComponent();
 		ApiItemCard = ToMoveViewModel.ItemCard;
-		viewModel.SerialNeeded = ToMoveViewModel.ItemCard.ItemTrackingCode.ToLower().Contains("sn");
+		viewModel.SerialNeeded = ToMoveViewModel.ItemCard.ScanSerial;
 	}
     
 	public ToMoveViewModel ToMoveViewModel

@@ -20,7 +20,7 @@ namespace NORLALIO.Api.Models
         { 
             get 
             {
-                return ItemTrackingCode.ToLower().Contains("sn");
+                return ItemTrackingCode?.ToLower().Contains("sn") == true;
             } 
         }
 
