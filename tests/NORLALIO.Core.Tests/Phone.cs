@@ -25,6 +25,11 @@ public sealed class Phone : IDisposable
         var url = $"http://127.0.0.1:{((System.Net.IPEndPoint)listener.LocalEndpoint).Port}/";
         listener.Stop();
         api = ApiServer.Build(["--urls", url]);
+        api.Use(async (context, next) =>
+        {
+            if (Failing != null && context.Request.Path.StartsWithSegments(Failing)) context.Response.StatusCode = 500;
+            else await next(context);
+        });
         api.StartAsync().GetAwaiter().GetResult();
         Store = api.Services.GetRequiredService<Store>();
         Environment.SetEnvironmentVariable("NORLALIO_API_URL", url);
@@ -33,6 +38,9 @@ public sealed class Phone : IDisposable
     }
 
     public Store Store { get; }
+
+    /// <summary>The API answers a server error to the requests under this path.</summary>
+    public string? Failing { get; set; }
 
     public StandInDevice Device { get; }
 

@@ -51,6 +51,22 @@ public class ReceivingTests
     }
 
     [Fact]
+    public void Receipts_and_pallets_stay_usable_when_the_server_fails()
+    {
+        using var phone = Phone.LoggedIn();
+        phone.Open("Magazijn ontvangst", "WO-0002");
+        phone.Failing = "/AppWarehouseReceipt";
+
+        phone.Device.Scan("KG-60100");
+        Phone.Eventually(() => phone.Device.Show() is var screen && !screen.Contains("WO-0002") && !screen.Contains("(bezig...)")
+                               && screen.Contains("<Bon openen>"), "the failed search shown as no receipts");
+        phone.Device.Type("Zoeken naar...", "WO");
+        phone.Device.Back();
+        phone.Open("Pallet ontvangst", "== PalletsPage");
+        phone.Device.Type("Zoeken naar...", "PAL");
+    }
+
+    [Fact]
     public void Receiving_a_line_posts_the_scan_line_and_the_receipt_resorts_its_lines()
     {
         using var phone = Phone.LoggedIn();
@@ -111,6 +127,10 @@ public class ReceivingTests
     {
         using var phone = AtLine("WO-0001", "FR-4000");
         phone.See("Scan serie nummer");
+        phone.Device.Press("Barcode koppelen");
+        phone.See("Ons artikelnummer\n2000");
+        phone.Device.Back();
+        phone.See("== ReceiptLinePage");
 
         phone.Device.Scan("SN-NIEUW-1");
         phone.Device.Press("Label printen");

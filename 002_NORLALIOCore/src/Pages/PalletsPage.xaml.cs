@@ -28,7 +28,7 @@ public partial class PalletsPage : ContentPage
             String locationCode = await SecureStorage.Default.GetAsync("Location_Code");
 
             List<ApiWarehouseReceipt> receipts = await WarehouseReceiptService.FindByLocationCode(locationCode);
-            this.receipts = receipts.FindAll(x => !String.IsNullOrWhiteSpace(x.NORLALIO_Handling_Unit));
+            this.receipts = receipts?.FindAll(x => !String.IsNullOrWhiteSpace(x.NORLALIO_Handling_Unit));
             
             MainThread.BeginInvokeOnMainThread(() =>
             {
@@ -57,7 +57,7 @@ public partial class PalletsPage : ContentPage
             List<ApiWarehouseReceipt> receipts = await NORLALIO.Core.Services.WarehouseReceiptService.FindByTermAndLocationCode( barcode, locationCode);
             this.receipts = receipts;
             
-            if(this.receipts.Count == 1)
+            if(this.receipts?.Count == 1)
             {
                 ApiWarehouseReceipt selectedReceipt = WarehouseReceiptService.FindByNo(this.receipts.First().No).Result;
                 if(selectedReceipt != null)
@@ -130,7 +130,7 @@ public partial class PalletsPage : ContentPage
             return;
         }
 
-        var filteredReceipts = receipts.FindAll(x =>
+        var filteredReceipts = receipts?.FindAll(x =>
             x.No.Contains(term, StringComparison.OrdinalIgnoreCase)
             || x.LVS_Source_Document_No.Contains(term, StringComparison.OrdinalIgnoreCase)
             || x.NORLALIO_Vendor_Name.Contains(term, StringComparison.OrdinalIgnoreCase)

@@ -51,6 +51,8 @@ public partial class ReceiptLinePage : ContentPage
     {
         if (this.isAppeared)
         {
+            if (this.scanSerialNumber)
+                ScanMessenger.Instance.ScanDataReceived += ScanDataReceived;
             return;
         }
         this.isAppeared = true;
@@ -167,7 +169,7 @@ public partial class ReceiptLinePage : ContentPage
              await DisplayAlert("Success", "Goederen zijn verwerkt", "OK");
              HandleWarehouseReceiptLineViewModel.QtyReceived = (int)apiScanLine.Quantity + this.scanned;
 
-             var whse = WarehouseReceipt.Lines.Find(x => x.ItemNo == HandleWarehouseReceiptLineViewModel.ItemNo);
+             var whse = WarehouseReceipt.Lines.Find(x => x.ItemNo == HandleWarehouseReceiptLineViewModel.ItemNo && x.LVSLineNo == HandleWarehouseReceiptLineViewModel.LVSLineNo);
              whse.QtyReceived = HandleWarehouseReceiptLineViewModel.QtyReceived; 
              whse.QtyOutstanding -= (decimal)apiScanLine.Quantity;
              await Navigation.PopAsync();

@@ -49,13 +49,13 @@ public partial class ReceiptDetailPage : ContentPage
 
 	private async void ScanDataReceived(object sender, NORLALIO.Core.Models.Scan e)
 	{
-		selectedLine = WarehouseReceipt.Lines.Find(x => x.ItemNo.Contains(e.Raw, StringComparison.OrdinalIgnoreCase) || x.LVSVendorItemNo.Contains(e.Raw, StringComparison.OrdinalIgnoreCase));
+		selectedLine = WarehouseReceipt.Lines.Find(x => x.ItemNo.Equals(e.Raw, StringComparison.OrdinalIgnoreCase) || x.LVSVendorItemNo.Equals(e.Raw, StringComparison.OrdinalIgnoreCase));
 
 		if (selectedLine == null && e.Raw.Length > 1)
 		{
 			foreach (var item in await AppItemReferenceService.FindItemNoByReference(e.Raw))
 			{
-				selectedLine = WarehouseReceipt.Lines.Find(x => x.ItemNo.Contains(item.ItemNo, StringComparison.OrdinalIgnoreCase) || x.LVSVendorItemNo.Contains(item.ItemNo, StringComparison.OrdinalIgnoreCase));
+				selectedLine = WarehouseReceipt.Lines.Find(x => x.ItemNo.Equals(item.ItemNo, StringComparison.OrdinalIgnoreCase) || x.LVSVendorItemNo.Equals(item.ItemNo, StringComparison.OrdinalIgnoreCase));
 				if (selectedLine != null)
 				{
 					break;

@@ -24,6 +24,6 @@ public class WarehouseReceiptService
 
     public static async Task<List<ApiWarehouseReceipt>?> FindByTermAndLocationCode(string term, string locationCode)
     {
-        return await NorlalioHttpClient.GetMultipleAsync<ApiWarehouseReceipt>("AppWarehouseReceipt/FindByTermInLine/" + term + "?locationcode=" + locationCode);
+        return await NorlalioHttpClient.GetMultipleAsync<ApiWarehouseReceipt>("AppWarehouseReceipt/FindByTermInLine/" + Uri.EscapeDataString(term) + "?locationcode=" + locationCode);
     }
 }

@@ -24,7 +24,7 @@ public partial class ReceiptsPage : ContentPage
         {
             
             var data = await WarehouseReceiptService.GetAll();
-            receipts = data.FindAll(x => string.IsNullOrWhiteSpace(x.NORLALIO_Handling_Unit));
+            receipts = data?.FindAll(x => string.IsNullOrWhiteSpace(x.NORLALIO_Handling_Unit));
             
             MainThread.BeginInvokeOnMainThread(() =>
             {
@@ -50,9 +50,9 @@ public partial class ReceiptsPage : ContentPage
             
             var locationCode = await SecureStorage.Default.GetAsync("Location_Code");
             var data = await WarehouseReceiptService.FindByTermAndLocationCode(barcode, locationCode);
-            receipts = data.FindAll(x => string.IsNullOrWhiteSpace(x.NORLALIO_Handling_Unit));
+            receipts = data?.FindAll(x => string.IsNullOrWhiteSpace(x.NORLALIO_Handling_Unit));
 
-            if (receipts.Count == 1)
+            if (receipts?.Count == 1)
             {
                 var selectedReceipt = WarehouseReceiptService.FindByNo(receipts.First().No).Result;
 
@@ -131,7 +131,7 @@ public partial class ReceiptsPage : ContentPage
             return;
         }
             
-        var filteredReceipts = receipts.FindAll(
+        var filteredReceipts = receipts?.FindAll(
             x => 
                 x.No.Contains(text, StringComparison.OrdinalIgnoreCase) ||
                 x.LVS_Source_Document_No.Contains(text, StringComparison.OrdinalIgnoreCase) ||
