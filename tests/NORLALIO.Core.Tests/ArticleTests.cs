@@ -67,6 +67,23 @@ public class ArticleTests
     }
 
     [Fact]
+    public void The_card_stays_when_the_reload_no_longer_finds_the_item()
+    {
+        using var phone = AtArticle("montagerail", "A-01-02");
+        phone.Store.Items.RemoveAll(i => i.No == "1001");
+        phone.Device.Press("i");
+        phone.Answer("Options", "Verplaatsen");
+        phone.See("Artikel herindelen");
+        phone.Device.Back();
+        phone.Device.Settle();
+
+        phone.Device.Press("i");
+        phone.Answer("Options", "Print sticker");
+        phone.Answer("Voer het aantal kopieën in", "2");
+        phone.Answer("Sticker is geprint voor artikel 1001", "Ok");
+    }
+
+    [Fact]
     public void The_next_scan_is_bound_as_the_items_bar_code()
     {
         using var phone = AtArticle("montagerail", "A-01-02");
@@ -115,8 +132,14 @@ public class ArticleTests
 
         phone.Device.Scan("Z-99");
         phone.Answer("Locatie is niet gevonden", "OK");
+        phone.Device.Scan("A-01-01");
+        phone.Answer("Artikel niet gevonden op de locatie A-01-01", "OK");
         phone.Device.Scan("B-02-01");
         phone.See("[amountToMoveEntry: 1]");
+        phone.Device.Type("amountToMoveEntry", "abc");
+        phone.Device.Press("Op de lijst zetten");
+        phone.Answer("Geen aantal ingevuld", "OK");
+        phone.Device.Type("amountToMoveEntry", "1");
         phone.Device.Press("Op de lijst zetten");
         phone.See("Artikel details");
 
@@ -154,6 +177,9 @@ public class ArticleTests
 
         phone.Device.Scan("A-01-02");
         phone.See("A-01-02 (#037034)");
+        phone.Device.Type("amountToMoveEntry", "0");
+        phone.Device.Press("Artikel plaatsen");
+        phone.Answer("Geen aantal ingevuld", "OK");
         phone.Device.Type("amountToMoveEntry", "6");
         phone.Device.Press("Artikel plaatsen");
         phone.Answer("Aantal is groter dan de hoeveelheid die gepicked is", "OK");

@@ -57,6 +57,8 @@ public class PickingTests
         phone.Device.Scan("1000");
         phone.Answer("Hoeveel wil je pakken van 1000?", "7");
         phone.Answer("Aantal is groter dan de openstaande hoeveelheid", "OK");
+        phone.Device.Scan("1000");
+        phone.Answer("Hoeveel wil je pakken van 1000?", "abc");
         Assert.Empty(phone.Store.ScanLines);
 
         phone.Device.Scan("2000##SN-2000-01");

@@ -26,6 +26,8 @@ public class PutawayCountingTests
         phone.Answer("Het serie nummer SN-FOUT is niet correct", "OK");
         phone.Device.Scan("2000##SN-FOUT");
         phone.Answer("Het serie nummer SN-FOUT is niet correct", "OK");
+        phone.Device.Scan("2000##SN-FOUT##X");
+        phone.Answer("Het serie nummer SN-FOUT is niet correct", "OK");
         phone.Device.Press("Opslag verwerken");
         phone.Answer("Het serie nummer is niet gescand", "OK");
         phone.Device.Scan("2000##SN-2000-03");
@@ -84,6 +86,8 @@ public class PutawayCountingTests
         using var phone = Phone.LoggedIn();
         phone.Device.Press("Inventarisatie");
         phone.Answer("Kies een lijst", "TELLING-A");
+        phone.See("== InventoryForJournalPage");
+        phone.Device.Scan("1001");
         phone.See("1. Kabelgoot 60x100 mm | 1000 | A-01-01 | 40 | [invoer: 0]");
 
         phone.Device.Scan("1001");
@@ -150,9 +154,12 @@ public class PutawayCountingTests
         ScanMessenger.SendScan(new Scan { Raw = "(99)X" });
         Assert.Empty(taken);
         ScanMessenger.SendScan(new Scan { Raw = "(01)8712345000017" });
+        listener.Reset();
+        ScanMessenger.SendScan(new Scan { Raw = "(21)SN-2" });
+        ScanMessenger.SendScan(new Scan { Raw = "(01)8712345000024" });
         ScanMessenger.ToggleScan("");
 
-        Assert.Equal(["(01)8712345000017##(21)SN-1"], taken);
+        Assert.Equal(["(01)8712345000017##(21)SN-1", "(01)8712345000024##(21)SN-2"], taken);
         Assert.Single(errors);
     }
 }

@@ -100,7 +100,7 @@ public partial class MovePlacePage
             return;
         }
 
-        if (!int.TryParse(amountToMoveEntry.Text, out var amountToMove))
+        if (!int.TryParse(amountToMoveEntry.Text, out var amountToMove) || amountToMove <= 0)
         {
             await DisplayAlert("Error", "Geen aantal ingevuld", "OK");
             return;

@@ -55,8 +55,8 @@ public partial class ArticleDetailPage : ContentPage
             if (ApiItemCard != null)
             {
                 var response = await AppItemCardService.Find(ApiItemCard.No, null);
-                if (response != null)
-                    ApiItemCard = response.FirstOrDefault();
+                if (response?.FirstOrDefault() is { } itemCard)
+                    MainThread.BeginInvokeOnMainThread(() => ApiItemCard = itemCard);
             }
         });        
     }
@@ -141,7 +141,7 @@ public partial class ArticleDetailPage : ContentPage
                         "Voer het aantal kopieën in", "Ok", "Annuleren", "Aantal", 16, Keyboard.Telephone);
                     if (!string.IsNullOrWhiteSpace(numberOfCopiesAction))
                     {
-                        int.TryParse(numberOfCopiesAction, out numberOfCopies);
+                        if (!int.TryParse(numberOfCopiesAction, out numberOfCopies)) return;
                     }
 
                     await LabelService.PrintForArticle(ApiItemCard.No, ApiItemCard.Description, 1, numberOfCopies);

@@ -149,9 +149,9 @@ public partial class WarehouseDetailPickPage : ContentPage
         {
             return;
         }
-        else
+        else if (!int.TryParse(input, out picked) || picked <= 0)
         {
-            picked = Convert.ToInt32(input);
+            return;
         }
 
         if (picked > line.Take.QtyOutstanding)

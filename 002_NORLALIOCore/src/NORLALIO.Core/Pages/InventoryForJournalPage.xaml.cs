@@ -46,7 +46,7 @@ public partial class InventoryForJournalPage : ContentPage
     private void ScanDataReceived(object sender, Scan e)
     {
         var barcode = new NorlalioBarcode(e);
-        var line = lineViewModels.FirstOrDefault(x => x.ItemNo.ToUpper() == barcode.Barcode.ToUpper().Trim());
+        var line = lineViewModels?.FirstOrDefault(x => x.ItemNo.ToUpper() == barcode.Barcode.ToUpper().Trim());
         if (line != null)
         {
             journalListView.ScrollTo(line, ScrollToPosition.Center, true);

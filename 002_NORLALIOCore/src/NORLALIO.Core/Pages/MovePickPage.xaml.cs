@@ -102,17 +102,17 @@ public partial class MovePickPage
 				locationLabel.TextColor = Color.FromRgb(3, 112, 52);
 
 				listView.BeginRefresh();
-				ApiItemCard.ItemBinContents.RemoveAll(x => !x.BinCode.Equals(binResult.Code));
+				var binContents = ApiItemCard.ItemBinContents.FindAll(x => x.BinCode.Equals(binResult.Code));
 				
 				listView.ItemsSource = null;
-				if (ToMoveViewModel.SerialNeeded && !string.IsNullOrWhiteSpace(ToMoveViewModel.PickedSerial) && ToMoveViewModel.ItemCard.ItemBinContents.Any())
+				if (ToMoveViewModel.SerialNeeded && !string.IsNullOrWhiteSpace(ToMoveViewModel.PickedSerial) && binContents.Any())
 				{
-					ApiItemCard.ItemBinContents.FirstOrDefault().SerialNo = ToMoveViewModel.PickedSerial;
+					binContents.FirstOrDefault().SerialNo = ToMoveViewModel.PickedSerial;
 				}
-				listView.ItemsSource = ApiItemCard.ItemBinContents;
+				listView.ItemsSource = binContents;
 				listView.EndRefresh();
 
-				if (ApiItemCard.ItemBinContents.Find(x => x.BinCode.Equals(binResult.Code)) is not null)
+				if (binContents.Find(x => x.BinCode.Equals(binResult.Code)) is not null)
 				{
 					amountToMoveEntry.Text = !string.IsNullOrWhiteSpace(ToMoveViewModel.PickedSerial) ? "1" : "";
 					amountToMoveEntry.Focus();
@@ -128,7 +128,7 @@ public partial class MovePickPage
 
 	private void button_Move(object sender, EventArgs e)
 	{
-		if (string.IsNullOrWhiteSpace(amountToMoveEntry.Text))
+		if (!decimal.TryParse(amountToMoveEntry.Text, out var amountPicked))
 		{
 			DisplayAlert("Error", "Geen aantal ingevuld", "OK");
 			return;
@@ -141,7 +141,7 @@ public partial class MovePickPage
 		}
 		
 		ToMoveViewModel.ItemCard = ApiItemCard;
-		ToMoveViewModel.AmountPicked = decimal.Parse(amountToMoveEntry.Text);
+		ToMoveViewModel.AmountPicked = amountPicked;
 		ToMoveViewModel.FromLocation = locationLabel.Text;
 
 		ToMoveCache.Instance.Add(ToMoveViewModel);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 using NORLALIO.Api.Models;
 using NORLALIO.Core.Api;
@@ -16,7 +17,7 @@ public class AppItemCardService
     
     public static async Task<List<ApiItemCard>?> Search(string term)
     {
-        return await NorlalioHttpClient.GetMultipleAsync<ApiItemCard>("AppItemCard/Search?term=" + term);
+        return await NorlalioHttpClient.GetMultipleAsync<ApiItemCard>("AppItemCard/Search?term=" + WebUtility.UrlEncode(term));
     }
 
     public static async Task<List<ApiItemCard>?> FindOnLocation(string code)

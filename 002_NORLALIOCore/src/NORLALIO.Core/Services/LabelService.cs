@@ -1,3 +1,4 @@
+using System.Net;
 using NORLALIO.Core.Api;
 using NORLALIO.Api.Models;
 
@@ -7,7 +8,7 @@ public class LabelService
 {
     public static async Task<bool> PrintForArticle(string no, string description, int printer = 1, int copies = 1)
     {
-        var result = await NorlalioHttpClient.Post<ApiAuthenticateResult>($"Label/PrintForArticle?no={no}&description={description}&printer={printer}&copies={copies}");
+        var result = await NorlalioHttpClient.Post<ApiAuthenticateResult>($"Label/PrintForArticle?no={no}&description={WebUtility.UrlEncode(description)}&printer={printer}&copies={copies}");
         return result?.Success ?? false;
     }
     
@@ -19,7 +20,7 @@ public class LabelService
     
     public static async Task<bool> PrintForArticleWithAmount(string no, string amount, string description, int printer = 1, int copies = 1)
     {
-        var result = await NorlalioHttpClient.Post<ApiAuthenticateResult>($"Label/PrintForArticleWithAmount?no={no}&amount={amount}&description={description}&printer={printer}&copies={copies}");
+        var result = await NorlalioHttpClient.Post<ApiAuthenticateResult>($"Label/PrintForArticleWithAmount?no={no}&amount={amount}&description={WebUtility.UrlEncode(description)}&printer={printer}&copies={copies}");
         return result?.Success ?? false;
     }
 }

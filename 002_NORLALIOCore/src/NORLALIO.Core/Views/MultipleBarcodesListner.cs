@@ -48,7 +48,8 @@ public class MultipleBarcodesListner : BarcodeListner
 
     public override void Reset()
     {
-        Scans.Clear();
+        foreach (var scan in Scans)
+            scan.Code = "";
         base.Reset();
     }
 }

@@ -120,7 +120,7 @@ public partial class StorageLinePage : ContentPage
             return;
         }
         
-        if (serialSplits.Length == 2 && !HandleWhsePutawaySubformViewModel.Take.SerialNo.Equals(serialSplits[1]))
+        if (serialSplits.Length >= 2 && !HandleWhsePutawaySubformViewModel.Take.SerialNo.Equals(serialSplits[1]))
         {
             DisplayAlert("Serie nummer", $"Het serie nummer {serialSplits[1]} is niet correct", "OK");
             return;
