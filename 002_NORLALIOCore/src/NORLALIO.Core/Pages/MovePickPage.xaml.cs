@@ -112,7 +112,7 @@ public partial class MovePickPage
 				listView.ItemsSource = binContents;
 				listView.EndRefresh();
 
-				if (binContents.Find(x => x.BinCode.Equals(binResult.Code)) is not null)
+				if (binContents.Any())
 				{
 					amountToMoveEntry.Text = !string.IsNullOrWhiteSpace(ToMoveViewModel.PickedSerial) ? "1" : "";
 					amountToMoveEntry.Focus();
