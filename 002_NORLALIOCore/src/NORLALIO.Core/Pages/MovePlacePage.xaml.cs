@@ -62,8 +62,6 @@ public partial class MovePlacePage
 
     private void ScanDataReceived(object? sender, Scan e)
     {
-        var norlalioData = new NorlalioBarcode(e);
-        
         _ = Task.Run(async () =>
         {
             var remoteLocation = await AppBinsService.FindByBranchAndLocation(

@@ -54,8 +54,7 @@ public partial class PalletsPage : ContentPage
 
             string locationCode = await SecureStorage.Default.GetAsync("Location_Code");
 
-            List<ApiWarehouseReceipt> receipts = await NORLALIO.Core.Services.WarehouseReceiptService.FindByTermAndLocationCode( barcode, locationCode);
-            this.receipts = receipts;
+            this.receipts = await NORLALIO.Core.Services.WarehouseReceiptService.FindByTermAndLocationCode( barcode, locationCode);
             
             if(this.receipts?.Count == 1)
             {

@@ -167,11 +167,11 @@ public partial class ReceiptLinePage : ContentPage
          if (await AppScanLinesService.Post(apiScanLine) != null)
          {
              await DisplayAlert("Success", "Goederen zijn verwerkt", "OK");
-             HandleWarehouseReceiptLineViewModel.QtyReceived = (int)apiScanLine.Quantity + this.scanned;
+             HandleWarehouseReceiptLineViewModel.QtyReceived = apiScanLine.Quantity + this.scanned;
 
              var whse = WarehouseReceipt.Lines.Find(x => x.ItemNo == HandleWarehouseReceiptLineViewModel.ItemNo && x.LVSLineNo == HandleWarehouseReceiptLineViewModel.LVSLineNo);
              whse.QtyReceived = HandleWarehouseReceiptLineViewModel.QtyReceived; 
-             whse.QtyOutstanding -= (decimal)apiScanLine.Quantity;
+             whse.QtyOutstanding -= apiScanLine.Quantity;
              await Navigation.PopAsync();
          }
          else

@@ -96,8 +96,7 @@ public partial class ReceiptsPage : ContentPage
         
         Task.Run(async () =>
         {
-            var data = await WarehouseReceiptService.FindByNo(((ApiWarehouseReceipt)warehousereceiptsListView.SelectedItem).No);
-            var selectedReceipt = data;
+            var selectedReceipt = await WarehouseReceiptService.FindByNo(((ApiWarehouseReceipt)warehousereceiptsListView.SelectedItem).No);
             
             MainThread.BeginInvokeOnMainThread(() =>
             {

@@ -88,8 +88,6 @@ public partial class StorageLinePage : ContentPage
         {
             Task.Run(async () =>
             {
-                string barcode = e.Raw;
-
                 ApiAppBins? remoteLocation = await Services.AppBinsService.FindByBranchAndLocation(
                     await SecureStorage.Default.GetAsync("Location_Code"),
                     e.Raw);
@@ -98,7 +96,7 @@ public partial class StorageLinePage : ContentPage
                 {
                     if (remoteLocation != null)
                     {
-                        HandleWhsePutawaySubformViewModel.ScannedLocation = barcode;
+                        HandleWhsePutawaySubformViewModel.ScannedLocation = e.Raw;
                         locationEntry.Text = HandleWhsePutawaySubformViewModel.ScannedLocation;
                         locationEntry.TextColor = Color.FromRgb(3, 112, 52);
                     }

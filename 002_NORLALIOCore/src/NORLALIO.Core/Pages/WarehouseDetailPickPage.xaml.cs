@@ -165,7 +165,7 @@ public partial class WarehouseDetailPickPage : ContentPage
             ScanProcess = "Pick",
             Status = "Processed",
             ItemNo = line.No,
-            Quantity = Convert.ToInt32(picked),
+            Quantity = picked,
             LocationCode = await SecureStorage.Default.GetAsync("Location_Code"),
             BinCode = line.Take.BinCode,
             WhseReceiptNo = "",
