@@ -78,7 +78,7 @@ public partial class MovePlacePage
                 }
                 else
                 {
-                    locationLabel.TextColor = Color.FromRgb(red: 220, green: 20, blue: 60);
+                    locationLabel.TextColor = Colors.Crimson;
                 }            
             });
         });

@@ -102,7 +102,7 @@ public partial class StorageLinePage : ContentPage
                     }
                     else
                     {
-                        locationEntry.TextColor = Color.FromRgb(220, 20, 60);
+                        locationEntry.TextColor = Colors.Crimson;
                     }
                 });
             });
