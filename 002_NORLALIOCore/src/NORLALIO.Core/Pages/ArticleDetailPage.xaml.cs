@@ -95,7 +95,7 @@ public partial class ArticleDetailPage : ContentPage
         Navigation.PopAsync(true);
     }
 
-    private async void NorlalioHeader_OnoptionsClicked(object sender, EventArgs e)
+    private async void NorlalioHeader_OnOptionsClicked(object sender, EventArgs e)
     {
         var options = new List<string>(); 
         options.Add("Print sticker");

@@ -187,10 +187,10 @@ public partial class StorageLinePage : ContentPage
                 NewBinCode = "",
             };
 
-            ApiScanLine? result2 = await Services.AppScanLinesService.Post(newScanLine);
+            ApiScanLine? postedScanLine = await Services.AppScanLinesService.Post(newScanLine);
 
             // Als 1 regel is verwerkt, toon een success message en pop de huidige pagina
-            if (result2 != null)
+            if (postedScanLine != null)
             {
                 await DisplayAlert("Success", "Verplaatsing is verwerkt", "OK");
 
