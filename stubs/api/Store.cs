@@ -1,5 +1,5 @@
 // Stand-in for the NORLALIO API server: its in-memory store, loaded from the JSON seed file, and the
-// server's work on it. The models of 001_Models are the wire format; SeedUser and SeedReservation hold
+// server's work on it. The models of NORLALIO.Api.Models are the wire format; SeedUser and SeedReservation hold
 // the fields that only the seed has.
 using System.Text.Json;
 using NORLALIO.Api.Models;
